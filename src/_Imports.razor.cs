@@ -1,0 +1,9 @@
+namespace GarroLio.TalleTec.Blazor.Admin.Client
+{
+    public class _Imports
+    {
+        protected void Execute()
+        {
+        }
+    }
+}
