@@ -1,5 +1,3 @@
-using CloudNimble.Blazor.Common;
-using CloudNimble.Blazor.Common.Components;
 using GarroLio.TalleTec.Blazor.Admin.Client.Shared;
 using GarroLio.TalleTec.Blazor.Admin.Client.Shared.Layout;
 using Microsoft.AspNetCore.Components;

@@ -1,21 +1,14 @@
 using BlazarLabs.BlazarChain.Core;
 using CloudNimble.BlazorEssentials;
-using CloudNimble.BlazorEssentials.Components.Display;
-using CloudNimble.BlazorEssentials.Models;
 using CloudNimble.BlazorEssentials.Navigation;
-using CloudNimble.Blazor.Common;
-using CloudNimble.BlazorEssentials.Security;
 using CloudNimble.EasyAF.Configuration;
-using CloudNimble.EasyAF.Extensions;
-using CloudNimble.EasyAF.OData.Configuration;
+using CloudNimble.EasyAF.OData;
 using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
-using GarroLio.TalleTec.Blazor.Admin.Client.Extensions;
+using GarroLio.TalleTec.Blazor.Admin.Client.Services;
 using GarroLio.TalleTec.Blazor.Admin.Client.Shared.Layout;
-using GarroLio.TalleTec.Blazor.Admin.Client.StateManagement.AccountState;
-using GarroLio.TalleTec.Blazor.Admin.Client.StateManagement.MetaMaskState;
-using GarroLio.TalleTec.Blazor.Admin.Client.StateManagement.TransactionState;
-using GarroLio.TalleTec.Blazor.Admin.Client.StateManagement.UserState;
+using GarroLio.TalleTec.Blazor.Admin.Client.ViewModels;
+using MetaMask.Blazor;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.AspNetCore.Http.Connections;
@@ -44,7 +37,15 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client
                 .AddHttpClient(GarreNex.AnonymousClientName,
                     (s, h) => h.BaseAddress = new Uri(s.GetService<ConfigurationBase>()!.ApiRoot!))
                 .AddHttpMessageHandler<IncludeRequestCredentialsMessageHandler>();
+            builder.Services.AddHttpClient(builder.Configuration[nameof(ConfigurationBase.ApiClientName)]!,
+                    (s, h) => h.BaseAddress = new Uri(s.GetService<ConfigurationBase>()!.ApiRoot!))
+                .AddHttpMessageHandler<IncludeRequestCredentialsMessageHandler>();
+            builder.Services.AddScoped<StateHasChangedConfig>();
+            builder.Services.AddScoped<ApiClient>();
             builder.Services.AddScoped<GarreNex>();
+            builder.Services.AddScoped<IndexViewModel>();
+            builder.Services.AddScoped<HelpCenterViewModel>();
+            builder.Services.AddScoped<AccountDetailsViewModel>();
             builder.Services.AddScoped<PollingService>();
 
             #endregion Blazorance Services
@@ -71,10 +72,13 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client
 
             #region Web3
 
+            builder.Services.AddMetaMaskBlazor();
             builder.Services.AddScoped<IClient, MetaMaskWeb3ClientFactory>();
             builder.Services.AddScoped<IContractProxyFactory, MetaMaskWeb3ClientFactory>();
             builder.Services.AddSingleton<Func<string, IWeb3>>(url => new Web3(url));
             builder.Services.AddSingleton<Func<string, IClient, INonceService>>((account, client) => new InMemoryNonceService(account, client));
+            builder.Services.AddSingleton<IWeb3Factory, Web3Factory>();
+            builder.Services.AddSingleton<INonceServiceFactory, NonceServiceFactory>();
 
             #endregion Web3
 

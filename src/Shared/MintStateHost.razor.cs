@@ -1,8 +1,5 @@
 using BlazarLabs.BlazarChain.Core;
 using CloudNimble.BlazorEssentials;
-using GarroLio.TalleTec.Blazor.Admin.Client.StateManagement.AccountState;
-using GarroLio.TalleTec.Blazor.Admin.Client.StateManagement.TransactionState;
-using GarroLio.TalleTec.Blazor.Admin.Client.StateManagement.UserState;
 using Microsoft.AspNetCore.Components;
 using Nethereum.RPC.NonceServices;
 using Nethereum.Web3;

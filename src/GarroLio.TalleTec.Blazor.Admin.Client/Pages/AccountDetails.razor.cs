@@ -1,5 +1,3 @@
-using CloudNimble.BlazorEssentials.Logging;
-using GarroLio.TalleTec.Blazor.Admin.Client.Modals;
 using GarroLio.TalleTec.Blazor.Admin.Client.ViewModels;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

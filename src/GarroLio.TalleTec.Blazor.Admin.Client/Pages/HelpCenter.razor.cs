@@ -1,4 +1,3 @@
-using CloudNimble.BlazorEssentials.Logging;
 using CloudNimble.EasyAF.Core;
 using GarroLio.TalleTec.Blazor.Admin.Client.ViewModels;
 using Microsoft.AspNetCore.Authorization;

@@ -1,7 +1,5 @@
 using CloudNimble.BlazorEssentials;
-using CloudNimble.BlazorEssentials.Components.Display;
 using Havit.Blazor.Components.Web.Bootstrap;
-using GarroLio.TalleTec.Blazor.Admin.Client.StateManagement.UserState;
 using Microsoft.AspNetCore.Components;
 using System.Text.Json;
 

@@ -697,7 +697,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
                 details.UpdateAdditionalNeeded(quantityRequested);
                 wasBalanceDirty = false;
                 CurrentWalletStatus.BalanceVerifiedDetails = details;
-                MintState = details.MaxNftsAllowed < 1 ? MintState.BalanceInsufficient : MintState.NftsPossibleCalculated;
+                MintState = details.MaxNftsAllowed < 1 ? MintState.BalanceInsufficient : MintState.NftCalculationFinished;
 
             }
             catch (Exception ex)

@@ -1,4 +1,3 @@
-using CloudNimble.BlazorEssentials.Modals;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components;
 

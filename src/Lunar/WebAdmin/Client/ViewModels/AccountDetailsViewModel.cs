@@ -4,7 +4,6 @@ using System.Web;
 using CloudNimble.BlazorEssentials;
 using CloudNimble.EasyAF.Configuration;
 using CloudNimble.EasyAF.Core;
-using CloudNimble.EasyAF.Core.Extensions;
 using Microsoft.AspNetCore.Components;
 
 namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels

@@ -4,7 +4,6 @@ using System.Web;
 using CloudNimble.BlazorEssentials;
 using CloudNimble.EasyAF.Configuration;
 using CloudNimble.EasyAF.Core;
-using CloudNimble.EasyAF.Core.Extensions;
 using CloudNimble.EasyAF.OData;
 using Microsoft.AspNetCore.Components;
 

@@ -4,8 +4,6 @@ using CloudNimble.BlazorEssentials;
 using CloudNimble.EasyAF.Configuration;
 using CloudNimble.EasyAF.Core;
 using CloudNimble.EasyAF.OData;
-using GarroLio.Lunar.Core.Interfaces.Entities;
-using GarroLio.Lunar.Entities;
 using Microsoft.AspNetCore.Components;
 
 namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
