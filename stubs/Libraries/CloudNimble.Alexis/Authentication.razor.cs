@@ -69,7 +69,7 @@ namespace CloudNimble.Alexis.Auth.Blazor.WebAssembly
                 ["picture"] = "_content/Libraries/picture.svg",
             };
             await JS.InvokeVoidAsync("sessionStorage.setItem", AlexisAuthenticationStateProvider.StorageKey, JsonSerializer.Serialize(user));
-            Navigation.NavigateTo(ReturnUrl?.StartsWith(Navigation.BaseUri) == true ? ReturnUrl : "", forceLoad: true);
+            Navigation.NavigateTo(ReturnUrl?.StartsWith(Navigation.BaseUri) == true ? ReturnUrl! : "", forceLoad: true);
         }
 
         /// <inheritdoc />
