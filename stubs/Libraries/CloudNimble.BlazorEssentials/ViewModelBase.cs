@@ -16,7 +16,7 @@ namespace CloudNimble.BlazorEssentials
         public TAppState AppState { get; }
 
         /// <summary>
-        /// The StateHasChanged of the page that shows this view model.
+        /// The StateHasChanged of the page that shows this view model; unless one is given, the application state's.
         /// </summary>
         public StateHasChangedConfig StateHasChanged { get; }
 
@@ -33,7 +33,7 @@ namespace CloudNimble.BlazorEssentials
             StateHasChangedConfig? stateHasChanged)
         {
             AppState = appState;
-            StateHasChanged = stateHasChanged ?? new StateHasChangedConfig();
+            StateHasChanged = stateHasChanged ?? appState.StateHasChanged;
         }
 
         #endregion

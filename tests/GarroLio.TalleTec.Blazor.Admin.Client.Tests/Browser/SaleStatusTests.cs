@@ -1,6 +1,9 @@
 namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
 {
 
+    /// <summary>
+    /// Job 1: the sale status on /.
+    /// </summary>
     public class SaleStatusTests(BrowserSession session) : BrowserTestBase(session)
     {
 
@@ -10,6 +13,16 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             await Session.StartServer();
             await Open("", "Mint your crystals");
             await WaitForText("Sign In or Create an Account");
+        }
+
+        [Fact]
+        public async Task A_closed_sale_counts_down_then_opens()
+        {
+            await Session.StartServer("--Sale:OpensInSeconds=4");
+            await Open("", "Minting is closed");
+            await WaitForText("The Genesis Crystals sale starts in");
+            await WaitForText("Mint your crystals");
+            await WaitForNoText("Minting is closed");
         }
 
     }

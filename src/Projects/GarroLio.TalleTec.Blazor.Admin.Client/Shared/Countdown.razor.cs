@@ -73,7 +73,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
             if (Status!.NextDate < DateTimeOffset.UtcNow)
             {
                 CountdownExpiredAction?.Invoke();
-                timer!.Dispose();
+                timer!.Stop();
             }
         }
 
