@@ -30,6 +30,14 @@ namespace BlazarChain.Server
 
         #region Properties
 
+        public static readonly Guid SaleId = new("0f6c1d0e-5a1e-4c1d-9a1e-000000000001");
+
+        public bool IsOpen => DateTimeOffset.UtcNow >= OpensAt;
+
+        public string SaleType => sale["SaleType"]!;
+
+        public string CollectionName => sale["CollectionName"]!;
+
         public DateTimeOffset OpensAt { get; }
 
         public DateTimeOffset? NextOpensAt { get; }
@@ -39,6 +47,8 @@ namespace BlazarChain.Server
         public int ScarceAt { get; }
 
         public BigInteger MintPrice { get; }
+
+        private int MaxPerWallet => sale.GetValue<int>("MaxPurchasePerWallet");
 
         #endregion
 
@@ -60,8 +70,6 @@ namespace BlazarChain.Server
 
         #region Methods
 
-        public bool IsOpen => DateTimeOffset.UtcNow >= OpensAt;
-
         /// <summary>
         /// The summary of the open sale, or null.
         /// </summary>
@@ -79,14 +87,6 @@ namespace BlazarChain.Server
         /// </summary>
         public object? Current()
             => IsOpen ? new { Id = SaleId, DisplayName = sale["DisplayName"], MintPrice = sale.GetValue<long>("MintPrice"), MaxPurchasePerWallet = MaxPerWallet } : null;
-
-        public static readonly Guid SaleId = new("0f6c1d0e-5a1e-4c1d-9a1e-000000000001");
-
-        private int MaxPerWallet => sale.GetValue<int>("MaxPurchasePerWallet");
-
-        public string SaleType => sale["SaleType"]!;
-
-        public string CollectionName => sale["CollectionName"]!;
 
         public bool IsAllowed(string wallet) => allowList.Contains(wallet.ToLowerInvariant());
 

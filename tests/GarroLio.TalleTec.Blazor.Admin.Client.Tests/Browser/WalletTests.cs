@@ -14,9 +14,13 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
         public async Task Connecting_shows_the_wallet_and_what_it_affords()
         {
             await Session.StartServer();
-            await ConnectWallet();
+            await Open("authentication/login", "Your name");
+            await SignIn("Ada");
             await Page.ClickAsync("button.dropdown-toggle");
+            await WaitForText("Waiting for MetaMask connection...");
+            await Click("button", "Connect Wallet");
             await WaitForText("BlazarChain Testnet");
+            await WaitForText("Total Required");
             var text = await Text();
             Assert.Contains("0x123...abc", text);
             Assert.Contains("10 ETH", text);
