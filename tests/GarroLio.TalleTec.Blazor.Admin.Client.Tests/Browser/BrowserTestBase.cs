@@ -54,14 +54,14 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
         /// <summary>
         /// Opens <paramref name="path"/> and waits for <paramref name="text"/>.
         /// </summary>
-        protected async Task Open(string path, string text)
+        protected async Task Open(string path, string text, IPage? page = null)
         {
-            await Page.GoToAsync(BrowserSession.AppRoot + path);
-            await WaitForText(text);
+            await (page ?? Page).GoToAsync(BrowserSession.AppRoot + path);
+            await WaitForText(text, page);
         }
 
-        protected Task WaitForText(string text)
-            => Page.WaitForFunctionAsync("t => document.body.innerText.includes(t)", text);
+        protected Task WaitForText(string text, IPage? page = null)
+            => (page ?? Page).WaitForFunctionAsync("t => document.body.innerText.includes(t)", text);
 
         protected Task WaitForNoText(string text)
             => Page.WaitForFunctionAsync("t => !document.body.innerText.includes(t)", text);
@@ -69,9 +69,9 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
         /// <summary>
         /// Clicks the enabled <paramref name="selector"/> whose text contains <paramref name="text"/>, once there is one.
         /// </summary>
-        protected async Task Click(string selector, string text)
+        protected async Task Click(string selector, string text, IPage? page = null)
         {
-            var element = await Page.WaitForFunctionAsync(
+            var element = await (page ?? Page).WaitForFunctionAsync(
                 "(s, t) => [...document.querySelectorAll(s)].find(e => e.innerText.includes(t) && !e.disabled)", selector, text);
             await ((IElementHandle)element).ClickAsync();
         }
@@ -84,23 +84,23 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
         /// <summary>
         /// Signs in as <paramref name="name"/> on the sign-in page and waits for the page it returns to.
         /// </summary>
-        protected async Task SignIn(string name, string returnText = "Connect Wallet")
+        protected async Task SignIn(string name, string returnText = "Connect Wallet", IPage? page = null)
         {
-            await WaitForText("Your name");
-            await Page.TypeAsync("#name", name);
-            await Page.ClickAsync("#sign-in");
-            await WaitForText(returnText);
+            await WaitForText("Your name", page);
+            await (page ?? Page).TypeAsync("#name", name);
+            await (page ?? Page).ClickAsync("#sign-in");
+            await WaitForText(returnText, page);
         }
 
         /// <summary>
         /// Signs in and connects the wallet, up to the mint panel.
         /// </summary>
-        protected async Task ConnectWallet(string expected = "Total Required")
+        protected async Task ConnectWallet(string expected = "Total Required", IPage? page = null)
         {
-            await Open("authentication/login", "Your name");
-            await SignIn("Ada");
-            await Click("button", "Connect Wallet");
-            await WaitForText(expected);
+            await Open("authentication/login", "Your name", page);
+            await SignIn("Ada", page: page);
+            await Click("button", "Connect Wallet", page);
+            await WaitForText(expected, page);
         }
 
         #endregion

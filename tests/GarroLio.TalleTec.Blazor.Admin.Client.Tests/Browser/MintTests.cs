@@ -63,13 +63,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             foreach (var page in new[] { first, Page })
             {
                 await page.BringToFrontAsync();
-                await page.GoToAsync(BrowserSession.AppRoot + "authentication/login");
-                await page.WaitForSelectorAsync("#name");
-                await page.TypeAsync("#name", "Ada");
-                await page.ClickAsync("#sign-in");
-                await page.WaitForFunctionAsync("() => document.body.innerText.includes('Connect Wallet')");
-                await page.EvaluateExpressionAsync("[...document.querySelectorAll('button')].find(b => b.innerText.includes('Connect Wallet')).click()");
-                await page.WaitForFunctionAsync("() => document.body.innerText.includes('Total Required')");
+                await ConnectWallet(page: page);
                 while (await page.EvaluateExpressionAsync<string>("document.querySelector('input[type=number]').value") != "3")
                 {
                     await ClickIcon(page, "fa-minus");
@@ -77,7 +71,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             }
             await first.BringToFrontAsync();
             await Mint(first);
-            await first.WaitForFunctionAsync("() => document.body.innerText.includes('Congratulations!')");
+            await WaitForText("Congratulations!", first);
             await Page.BringToFrontAsync();
             await Mint(Page);
             await WaitForText(message);
@@ -95,11 +89,10 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             await WaitForText(message);
         }
 
-        private static async Task Mint(IPage page)
+        private async Task Mint(IPage page)
         {
             await page.ClickAsync("input[type=checkbox]");
-            await page.WaitForFunctionAsync("() => [...document.querySelectorAll('button')].some(b => b.innerText.includes('Mint') && !b.disabled)");
-            await page.EvaluateExpressionAsync("[...document.querySelectorAll('button')].find(b => b.innerText.includes('Mint') && !b.disabled).click()");
+            await Click("button", "Mint", page);
         }
 
         private static Task ClickIcon(IPage page, string icon)
