@@ -12,12 +12,12 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Rules
     {
 
         [Theory]
-        [InlineData(2.5, "The Genesis sale starts in 2 days, 11 hours, 59 minutes")]
+        [InlineData(185430.5, "The Genesis sale starts in 2 days, 3 hours, 30 minutes, 30 seconds.")]
         [InlineData(null, "The Genesis sale starts soon.")]
-        public void The_banner_tells_the_time_to_the_sale(double? days, string text)
+        public void The_banner_tells_the_time_to_the_sale(double? seconds, string text)
         {
-            var status = new AssetSaleSummary { DisplayName = "Genesis", NextDate = days is null ? null : DateTimeOffset.UtcNow.AddDays(days.Value) };
-            Assert.StartsWith(text, Render<Countdown>(p => p.Add(c => c.Status, status)).Find("span").TextContent);
+            var status = new AssetSaleSummary { DisplayName = "Genesis", NextDate = seconds is null ? null : DateTimeOffset.UtcNow.AddSeconds(seconds.Value) };
+            Assert.Equal(text, Render<Countdown>(p => p.Add(c => c.Status, status)).Find("span").TextContent);
         }
 
         [Fact]

@@ -48,7 +48,10 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Rules
             var bodies = new List<string>();
             app.Api = request =>
             {
-                bodies.Add(request.Content!.ReadAsStringAsync().Result);
+                lock (bodies)
+                {
+                    bodies.Add(request.Content!.ReadAsStringAsync().Result);
+                }
                 return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{\"DisplayName\":\"Genesis\"}") };
             };
             await app.Connect();
