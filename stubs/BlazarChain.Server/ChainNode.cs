@@ -45,10 +45,12 @@ namespace BlazarChain.Server
             var chain = configuration.GetSection("Chain");
             ChainId = chain.GetValue<int>("ChainId");
             gasPrice = BigInteger.Parse(chain["GasPrice"] ?? "0");
-            accounts = chain.GetSection("Accounts").GetChildren().Select(c => c["Address"]!.ToLowerInvariant()).ToList();
+            accounts = new List<string>();
             foreach (var account in chain.GetSection("Accounts").GetChildren())
             {
-                balances[account["Address"]!.ToLowerInvariant()] = ToWei(account.GetValue<decimal>("Balance"));
+                var address = account["Address"]!.ToLowerInvariant();
+                accounts.Add(address);
+                balances[address] = ToWei(account.GetValue<decimal>("Balance"));
             }
         }
 

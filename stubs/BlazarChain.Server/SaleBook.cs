@@ -113,9 +113,10 @@ namespace BlazarChain.Server
                 {
                     return (null, "This wallet cannot mint from this sale.");
                 }
-                if (quantity < 1 || quantity > Allowance(wallet))
+                var allowance = Allowance(wallet);
+                if (quantity < 1 || quantity > allowance)
                 {
-                    return (null, $"This wallet may mint {Allowance(wallet)} more, not {quantity}.");
+                    return (null, $"This wallet may mint {allowance} more, not {quantity}.");
                 }
                 if (quantity > Supply)
                 {

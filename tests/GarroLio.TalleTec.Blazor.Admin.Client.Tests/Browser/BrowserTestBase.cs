@@ -76,9 +76,6 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             await ((IElementHandle)element).ClickAsync();
         }
 
-        protected Task<bool> IsEnabled(string selector, string text)
-            => Page.EvaluateFunctionAsync<bool>("(s, t) => !![...document.querySelectorAll(s)].find(e => e.innerText.includes(t) && !e.disabled)", selector, text);
-
         protected Task<string> Text() => Page.EvaluateExpressionAsync<string>("document.body.innerText");
 
         /// <summary>

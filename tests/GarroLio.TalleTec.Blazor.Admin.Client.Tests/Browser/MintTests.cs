@@ -17,13 +17,13 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
         {
             await Session.StartServer();
             await ConnectWallet();
-            Assert.False(await IsEnabled("button", "+"));
+            Assert.True(await IconDisabled("fa-plus"));
             await ClickIcon(Page, "fa-minus");
             await WaitForText("Total Required: 2.0");
             await ClickIcon(Page, "fa-minus");
             await WaitForText("Total Required: 1.0");
             Assert.Equal("1", await Page.EvaluateExpressionAsync<string>("document.querySelector('input[type=number]').value"));
-            Assert.True(await Page.EvaluateExpressionAsync<bool>("document.querySelector('.fa-minus').closest('button').disabled"));
+            Assert.True(await IconDisabled("fa-minus"));
             await ClickIcon(Page, "fa-plus");
             await WaitForText("Total Required: 2.0");
         }
@@ -94,6 +94,9 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             await page.ClickAsync("input[type=checkbox]");
             await Click("button", "Mint", page);
         }
+
+        private Task<bool> IconDisabled(string icon)
+            => Page.EvaluateExpressionAsync<bool>($"document.querySelector('.{icon}').closest('button').disabled");
 
         private static Task ClickIcon(IPage page, string icon)
             => page.EvaluateExpressionAsync($"document.querySelector('.{icon}').closest('button').click()");
