@@ -33,7 +33,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             await Open("", "Sign In or Create an Account");
             await Click("button", "Sign In or Create an Account");
             await WaitForText("Your name");
-            await Page.ClickAsync("#sign-in");
+            await Press("#sign-in");
             await WaitForText("Please enter a name.");
         }
 

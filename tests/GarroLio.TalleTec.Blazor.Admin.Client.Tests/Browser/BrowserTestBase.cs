@@ -67,14 +67,20 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             => Page.WaitForFunctionAsync("t => !document.body.innerText.includes(t)", text);
 
         /// <summary>
-        /// Clicks the enabled <paramref name="selector"/> whose text contains <paramref name="text"/>, once there is one.
+        /// Presses the enabled <paramref name="selector"/> whose text contains <paramref name="text"/>, once there is one.
         /// </summary>
         protected async Task Click(string selector, string text, IPage? page = null)
         {
             var element = await (page ?? Page).WaitForFunctionAsync(
                 "(s, t) => [...document.querySelectorAll(s)].find(e => e.innerText.includes(t) && !e.disabled)", selector, text);
-            await ((IElementHandle)element).ClickAsync();
+            await element.EvaluateFunctionAsync("e => e.click()");
         }
+
+        /// <summary>
+        /// Presses <paramref name="selector"/> itself once it is there, so that a late change of layout can't move it from under the press.
+        /// </summary>
+        protected async Task Press(string selector, IPage? page = null)
+            => await (await (page ?? Page).WaitForSelectorAsync(selector)).EvaluateFunctionAsync("e => e.click()");
 
         protected Task<string> Text() => Page.EvaluateExpressionAsync<string>("document.body.innerText");
 
@@ -85,7 +91,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
         {
             await WaitForText("Your name", page);
             await (page ?? Page).TypeAsync("#name", name);
-            await (page ?? Page).ClickAsync("#sign-in");
+            await Press("#sign-in", page);
             await WaitForText(returnText, page);
         }
 

@@ -34,7 +34,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             await Session.StartServer();
             await ConnectWallet();
             Assert.True(await Page.EvaluateExpressionAsync<bool>("[...document.querySelectorAll('button')].find(b => b.innerText.includes('Mint')).disabled"));
-            await Page.ClickAsync("input[type=checkbox]");
+            await Press("input[type=checkbox]");
             await Click("button", "Mint");
             await WaitForText("Congratulations!");
             await WaitForText("Read the Post-Mint Guide");
@@ -91,7 +91,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
 
         private async Task Mint(IPage page)
         {
-            await page.ClickAsync("input[type=checkbox]");
+            await Press("input[type=checkbox]", page);
             await Click("button", "Mint", page);
         }
 

@@ -16,7 +16,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             await Session.StartServer();
             await Open("authentication/login", "Your name");
             await SignIn("Ada");
-            await Page.ClickAsync("button.dropdown-toggle");
+            await Press("button.dropdown-toggle");
             await WaitForText("Waiting for MetaMask connection...");
             await Click("button", "Connect Wallet");
             await WaitForText("BlazarChain Testnet");
