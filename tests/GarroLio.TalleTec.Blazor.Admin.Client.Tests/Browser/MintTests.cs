@@ -34,8 +34,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
             await Session.StartServer();
             await ConnectWallet();
             Assert.True(await Page.EvaluateExpressionAsync<bool>("[...document.querySelectorAll('button')].find(b => b.innerText.includes('Mint')).disabled"));
-            await Press("input[type=checkbox]");
-            await Click("button", "Mint");
+            await Mint(Page);
             await WaitForText("Congratulations!");
             await WaitForText("Read the Post-Mint Guide");
             Assert.Contains("Crystals 1, 2, and 3 are now yours!", await Text());
