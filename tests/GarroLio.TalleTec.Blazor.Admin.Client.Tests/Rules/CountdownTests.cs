@@ -29,6 +29,33 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Rules
             Assert.Same(expired.Task, await Task.WhenAny(expired.Task, Task.Delay(5000)));
         }
 
+        [Fact]
+        public async Task Each_banner_counts_on_its_own_timer()
+        {
+            var expired = new TaskCompletionSource();
+            var first = Render<Countdown>(p => p.Add(c => c.Status, new AssetSaleSummary { RequiresTimer = true, NextDate = DateTimeOffset.UtcNow.AddDays(1) }));
+            Render<Countdown>(p => p.Add(c => c.Status, new AssetSaleSummary { RequiresTimer = true, NextDate = DateTimeOffset.UtcNow.AddSeconds(1) })
+                .Add(c => c.CountdownExpiredAction, () => expired.TrySetResult()));
+            first.Render(p => p.Add(c => c.Status, new AssetSaleSummary()));
+            Assert.Same(expired.Task, await Task.WhenAny(expired.Task, Task.Delay(5000)));
+        }
+
+        [Theory]
+        [InlineData(false, false)]
+        [InlineData(true, true)]
+        public async Task A_banner_counts_only_while_its_sale_needs_a_timer_and_it_is_shown(bool requiresTimer, bool removed)
+        {
+            var expired = false;
+            var status = new AssetSaleSummary { RequiresTimer = requiresTimer, NextDate = DateTimeOffset.UtcNow.AddSeconds(0.5) };
+            Render<Countdown>(p => p.Add(c => c.Status, status).Add(c => c.CountdownExpiredAction, () => expired = true));
+            if (removed)
+            {
+                await DisposeComponentsAsync();
+            }
+            await Task.Delay(2500);
+            Assert.False(expired);
+        }
+
     }
 
 }

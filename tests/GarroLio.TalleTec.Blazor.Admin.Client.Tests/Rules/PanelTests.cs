@@ -42,6 +42,17 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Rules
             Assert.True(host.Instance.HasMintState(MintState.UserRegistered));
         }
 
+        [Theory]
+        [InlineData(MintState.NftReservationFailed, true)]
+        [InlineData(MintState.NftCalculationFinished, false)]
+        public void An_error_panel_shows_while_its_host_is_in_an_error_state(MintState state, bool shown)
+        {
+            var host = Render<MintStateHost>(p => p
+                .Add(c => c.CurrentState, state)
+                .AddChildContent<MintStateErrorPanel>(panel => panel.AddChildContent("failed")));
+            Assert.Equal(shown, host.Markup.Contains("failed"));
+        }
+
         [Fact]
         public void A_panel_outside_a_host_is_refused()
             => Assert.Throws<ArgumentNullException>(() => Render<MintStatePanel>(p => p.Add(c => c.VisibleState, MintState.UserRegistered)));

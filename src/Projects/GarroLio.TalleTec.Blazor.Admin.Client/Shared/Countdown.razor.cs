@@ -13,12 +13,12 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
     /// Displays a countdown timer until the provided time.
     /// </summary>
     public partial class Countdown :
-        ComponentBase
+        ComponentBase, IDisposable
     {
 
         #region Private Fields
 
-        static Timer? timer;
+        Timer? timer;
         AssetSaleSummary? tokenSaleStatus;
 
         #endregion
@@ -85,7 +85,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
         {
             timer = new Timer(1000);
             timer.Elapsed += CountDownTimer;
-            timer.Enabled = true;
+            timer.Enabled = Status?.RequiresTimer == true;
         }
 
         /// <inheritdoc />
@@ -123,6 +123,16 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
             => Status?.NextDate is null
                 ? "soon"
                 : "in " + (Status.NextDate.Value - DateTimeOffset.UtcNow).Humanize(4, true, maxUnit: TimeUnit.Week, minUnit: TimeUnit.Second);
+
+        #endregion
+
+        #region Public Methods
+
+        /// <inheritdoc />
+        public void Dispose()
+        {
+            timer?.Dispose();
+        }
 
         #endregion
 

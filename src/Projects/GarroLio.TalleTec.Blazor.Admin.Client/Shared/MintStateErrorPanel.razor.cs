@@ -16,7 +16,8 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
             {
                 builder.OpenComponent<WarningPanel>(0);
                 builder.AddAttribute(1, "Severity", Severity.Error);
-                builder.AddAttribute(2, "ChildContent", (RenderFragment)(panelBuilder => panelBuilder.AddContent(3, ChildContent)));
+                builder.AddAttribute(2, "IsVisible", true);
+                builder.AddAttribute(3, "ChildContent", (RenderFragment)(panelBuilder => panelBuilder.AddContent(4, ChildContent)));
                 builder.CloseComponent();
             }
         }
