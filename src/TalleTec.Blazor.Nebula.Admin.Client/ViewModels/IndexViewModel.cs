@@ -620,6 +620,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
                 try
                 {
                     await MetaMaskService.ConnectMetaMask();
+                    IsSiteConnected = true;
                 }
                 catch (Exception)
                 {
@@ -676,11 +677,13 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
                     {
                         Console.WriteLine(rpcEx.Message);
                         MintState = MintState.BlockchainUnavailable;
+                        return;
                     }
                     catch (RpcClientUnknownException rpcEx)
                     {
                         Console.WriteLine(rpcEx.Message);
                         MintState = MintState.BlockchainUnavailable;
+                        return;
                     }
                     catch (Exception ex)
                     {
@@ -718,7 +721,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
             try
             {
                 // we need a gas estimate per item, not for the entire transaction
-                BigInteger depositTransactionGas = estimatedGas / tokensRequested;
+                BigInteger depositTransactionGas = estimatedGas / CurrentWalletStatus.TokensAllowed;
 
                 // submit the deposit
                 IWeb3 web3 = Web3Factory.Create(AppState.AssetCollectionChain.ChainNetwork.PrimaryRpcUrl);

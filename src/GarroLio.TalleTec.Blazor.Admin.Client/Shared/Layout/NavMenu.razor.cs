@@ -61,7 +61,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared.Layout
             __builder.OpenElement(30, "div");
             __builder.AddAttribute(31, "class", "menu menu-column menu-title-gray-800 menu-state-title-primary menu-state-icon-primary men" +
                 "u-state-bullet-primary menu-arrow-gray-500");
-            __builder.AddAttribute(32, "id", "#kt_aside_menu");
+            __builder.AddAttribute(32, "id", "kt_aside_menu");
             __builder.AddAttribute(33, "data-kt-menu", "true");
             __builder.OpenComponent<CascadingValue<GarreNex>>(34);
             __builder.AddAttribute(35, "Value", appState);

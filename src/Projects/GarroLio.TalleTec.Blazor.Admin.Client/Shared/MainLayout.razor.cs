@@ -9,7 +9,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
 {
 
     public partial class MainLayout :
-        LayoutComponentBase
+        LayoutComponentBase, IDisposable
     {
 
         [Inject] IndexViewModel viewModel { get; set; }
@@ -75,6 +75,10 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
 
         public void Dispose()
         {
+            if (appState.StateHasChanged.Action == (Action)StateHasChanged)
+            {
+                appState.StateHasChanged.Action = () => { };
+            }
         }
 
         #endregion

@@ -10,7 +10,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
 
 
     public partial class SimpleLayout :
-        LayoutComponentBase
+        LayoutComponentBase, IDisposable
     {
 
         [Inject] IndexViewModel viewModel { get; set; }
@@ -69,6 +69,10 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
 
         public void Dispose()
         {
+            if (appState.StateHasChanged.Action == (Action)StateHasChanged)
+            {
+                appState.StateHasChanged.Action = () => { };
+            }
         }
 
         #endregion
