@@ -1,20 +1,42 @@
-using BlazarLabs.BlazarChain.Core;
-using CloudNimble.BlazorEssentials;
 using Microsoft.AspNetCore.Components;
-using Nethereum.RPC.NonceServices;
-using Nethereum.Web3;
-using System.Numerics;
+using Microsoft.AspNetCore.Components.Rendering;
 
-namespace __Blazor.GarroLio.TalleTec.Blazor.Admin.Client.Shared.MintStateHost
+namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
 {
-    internal static class TypeInference
+
+    public partial class MintStateHost :
+        ComponentBase
     {
-        public static void CreateCascadingValue_0<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, TValue __arg0, int __seq1, global::Microsoft.AspNetCore.Components.RenderFragment __arg1)
+
+        [Parameter]
+        public RenderFragment ChildContent { get; set; }
+
+        [Parameter]
+        public MintState CurrentState { get; set; }
+
+        [Parameter]
+        public bool IsCorrectChain { get; set; }
+
+        public List<MintStatePanelBase> Panels { get; private set; } = new();
+
+        public bool HasMintState(MintState mintState)
+            => Panels.OfType<MintStatePanel>().Any(c => c.VisibleState == mintState);
+
+        internal void AddPanel(MintStatePanelBase panel)
         {
-            __builder.OpenComponent<global::Microsoft.AspNetCore.Components.CascadingValue<TValue>>(seq);
-            __builder.AddAttribute(__seq0, "Value", __arg0);
-            __builder.AddAttribute(__seq1, "ChildContent", __arg1);
-            __builder.CloseComponent();
+            Panels.Add(panel);
+            StateHasChanged();
         }
+
+        /// <inheritdoc />
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            builder.OpenComponent<CascadingValue<MintStateHost>>(0);
+            builder.AddAttribute(1, "Value", this);
+            builder.AddAttribute(2, "ChildContent", (RenderFragment)(valueBuilder => valueBuilder.AddContent(3, ChildContent)));
+            builder.CloseComponent();
+        }
+
     }
+
 }
