@@ -34,7 +34,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client
 
             builder.Services.AddSingleton<ConfigurationBase, AdminConfiguration>();
             builder.Services.AddScoped<IncludeRequestCredentialsMessageHandler>()
-                .AddHttpClient(GarreNex.AnonymousClientName,
+                .AddHttpClient(AppState.AnonymousClientName,
                     (s, h) => h.BaseAddress = new Uri(s.GetService<ConfigurationBase>()!.ApiRoot!))
                 .AddHttpMessageHandler<IncludeRequestCredentialsMessageHandler>();
             builder.Services.AddHttpClient(builder.Configuration[nameof(ConfigurationBase.ApiClientName)]!,
@@ -42,7 +42,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client
                 .AddHttpMessageHandler<IncludeRequestCredentialsMessageHandler>();
             builder.Services.AddScoped<StateHasChangedConfig>();
             builder.Services.AddScoped<ApiClient>();
-            builder.Services.AddScoped<GarreNex>();
+            builder.Services.AddScoped<AppState>();
             builder.Services.AddScoped<IndexViewModel>();
             builder.Services.AddScoped<HelpCenterViewModel>();
             builder.Services.AddScoped<AccountDetailsViewModel>();

@@ -51,7 +51,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Pages
         private NavigationManager Navigation { get; set; } = default!;
 
         [Inject]
-        private GarreNex appState { get; set; } = default!;
+        private AppState appState { get; set; } = default!;
 
         [Inject]
         private IndexViewModel viewModel { get; set; } = default!;

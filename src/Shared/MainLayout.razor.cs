@@ -16,7 +16,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
         [Inject] IJSRuntime JS { get; set; }
         [Inject] AuthenticationStateProvider AuthenticationStateProvider { get; set; }
         [Inject] NavigationManager navManager { get; set; }
-        [Inject] GarreNex appState { get; set; }
+        [Inject] AppState appState { get; set; }
 
         [CascadingParameter] private Task<AuthenticationState> authenticationStateTask { get; set; }
 

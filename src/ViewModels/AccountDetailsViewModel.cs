@@ -11,12 +11,12 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
     /// <summary>
     /// View model for the Account Details.
     /// </summary>
-    public class AccountDetailsViewModel : ViewModelBase<ConfigurationBase, GarreNex>
+    public class AccountDetailsViewModel : ViewModelBase<ConfigurationBase, AppState>
     {
 
         #region Constructors
 
-        public AccountDetailsViewModel(ConfigurationBase configuration, GarreNex appState, NavigationManager uriHelper, IHttpClientFactory httpClientFactory)
+        public AccountDetailsViewModel(ConfigurationBase configuration, AppState appState, NavigationManager uriHelper, IHttpClientFactory httpClientFactory)
             : base(uriHelper, httpClientFactory, configuration, appState, null)
         {
             Ensure.ArgumentNotNull(httpClientFactory, nameof(httpClientFactory));

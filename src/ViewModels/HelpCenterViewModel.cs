@@ -17,7 +17,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
 
         #region Constructors
 
-        public HelpCenterViewModel(NavigationManager uriHelper, IHttpClientFactory httpClientFactory, ApiClient odataClient, ConfigurationBase configuration, GarreNex appState) :
+        public HelpCenterViewModel(NavigationManager uriHelper, IHttpClientFactory httpClientFactory, ApiClient odataClient, ConfigurationBase configuration, AppState appState) :
             base(uriHelper, httpClientFactory, odataClient, configuration, appState)
         {
 

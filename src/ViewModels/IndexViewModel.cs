@@ -29,7 +29,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
     /// <summary>
     /// The view model that controls the display that is seen when someone is trying to perform a mint.
     /// </summary>
-    public class IndexViewModel : ViewModelBase<CloudNimble.EasyAF.Configuration.ConfigurationBase, GarreNex>
+    public class IndexViewModel : ViewModelBase<CloudNimble.EasyAF.Configuration.ConfigurationBase, AppState>
     {
 
         #region Properties
@@ -144,7 +144,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
 
         #region Constructors
 
-        public IndexViewModel(IMetaMaskService metaMaskService, IWeb3Factory web3Factory, INonceServiceFactory nonceServiceFactory, HubConnection hubConnection, CloudNimble.EasyAF.Configuration.ConfigurationBase configuration, GarreNex appState, NavigationManager uriHelper, IHttpClientFactory httpClientFactory) : base(uriHelper, httpClientFactory, configuration, appState)
+        public IndexViewModel(IMetaMaskService metaMaskService, IWeb3Factory web3Factory, INonceServiceFactory nonceServiceFactory, HubConnection hubConnection, CloudNimble.EasyAF.Configuration.ConfigurationBase configuration, AppState appState, NavigationManager uriHelper, IHttpClientFactory httpClientFactory) : base(uriHelper, httpClientFactory, configuration, appState)
         {
             Ensure.ArgumentNotNull(httpClientFactory, nameof(httpClientFactory));
             Ensure.ArgumentNotNull(appState, nameof(appState));

@@ -8,7 +8,7 @@ using Microsoft.AspNetCore.Components;
 
 namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
 {
-    public class LunarClientViewModelBase : ViewModelBase<ConfigurationBase, GarreNex>
+    public class LunarClientViewModelBase : ViewModelBase<ConfigurationBase, AppState>
     {
 
         #region Properties
@@ -20,7 +20,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
         #region Constructors
 
         public LunarClientViewModelBase(NavigationManager navigationManager, IHttpClientFactory httpClientFactory, ApiClient odataClient,
-            ConfigurationBase configuration, GarreNex appState) : base(navigationManager, httpClientFactory, configuration, appState, null)
+            ConfigurationBase configuration, AppState appState) : base(navigationManager, httpClientFactory, configuration, appState, null)
         {
             ODataClient = odataClient;
         }

@@ -1,4 +1,4 @@
-// Stand-in for the BlazarChain back end's SignalR hub: the conversation the client's GarreNex and IndexViewModel
+// Stand-in for the BlazarChain back end's SignalR hub: the conversation the client's AppState and IndexViewModel
 // listen for, computed from the sale records and the chain node, with short pauses so a person can follow it.
 using Microsoft.AspNetCore.SignalR;
 

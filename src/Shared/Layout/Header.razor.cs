@@ -14,7 +14,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared.Layout
         IDisposable
     {
 
-        [Inject] GarreNex appState { get; set; }
+        [Inject] AppState appState { get; set; }
 
         private PropertyChangedEventHandler? appStateChangedHandler;
 

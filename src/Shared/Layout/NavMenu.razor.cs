@@ -14,7 +14,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared.Layout
 
         #region Properties
 
-        [Inject] private GarreNex appState { get; set; }
+        [Inject] private AppState appState { get; set; }
 
         [Inject] private IJSRuntime JS { get; set; }
 
@@ -63,7 +63,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared.Layout
                 "u-state-bullet-primary menu-arrow-gray-500");
             __builder.AddAttribute(32, "id", "kt_aside_menu");
             __builder.AddAttribute(33, "data-kt-menu", "true");
-            __builder.OpenComponent<CascadingValue<GarreNex>>(34);
+            __builder.OpenComponent<CascadingValue<AppState>>(34);
             __builder.AddAttribute(35, "Value", appState);
             __builder.AddAttribute(36, "IsFixed", true);
             __builder.AddAttribute(37, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>

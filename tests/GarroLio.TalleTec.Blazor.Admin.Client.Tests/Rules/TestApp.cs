@@ -22,7 +22,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Rules
 {
 
     /// <summary>
-    /// The client's GarreNex and IndexViewModel joined as Program joins them, on a hub connection the test speaks for
+    /// The client's AppState and IndexViewModel joined as Program joins them, on a hub connection the test speaks for
     /// and an API whose answers the test gives.
     /// </summary>
     public sealed class TestApp : IConnectionFactory, IAsyncDisposable
@@ -42,7 +42,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Rules
         /// </summary>
         public Func<HttpRequestMessage, HttpResponseMessage> Api { get; set; } = _ => new HttpResponseMessage(HttpStatusCode.OK);
 
-        public GarreNex AppState { get; }
+        public AppState AppState { get; }
 
         public HubConnection Hub { get; }
 
@@ -64,7 +64,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Rules
             var httpClientFactory = new HttpClientFactory(this);
             Hub = new HubConnection(this, new JsonHubProtocol(), new UriEndPoint(new Uri("http://127.0.0.1/hub")),
                 new ServiceCollection().BuildServiceProvider(), NullLoggerFactory.Instance);
-            AppState = new GarreNex(Hub, navigationManager, httpClientFactory, configuration, new ApiClient(httpClientFactory, configuration),
+            AppState = new AppState(Hub, navigationManager, httpClientFactory, configuration, new ApiClient(httpClientFactory, configuration),
                 null!, null!, new StateHasChangedConfig());
             ViewModel = new IndexViewModel(wallet!, new Web3Factory(url => new Web3(url)),
                 new NonceServiceFactory((account, client) => new InMemoryNonceService(account, client)),

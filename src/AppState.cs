@@ -17,7 +17,7 @@ using System.Text.Json.Serialization;
 
 namespace GarroLio.TalleTec.Blazor.Admin.Client
 {
-    public class GarreNex : AppStateBase
+    public class AppState : AppStateBase
     {
 
         #region Constants
@@ -75,7 +75,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client
 
         #region Constructors
 
-        public GarreNex(HubConnection hubConnection,
+        public AppState(HubConnection hubConnection,
             NavigationManager navigationManager,
             IHttpClientFactory httpClientFactory,
             ConfigurationBase config, ApiClient oDataClient,
@@ -90,7 +90,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client
 
             List<NavigationItem> navItems = new();
             LoadNavItems(navItems);
-            PropertyChanged += GarreNex_PropertyChanged;
+            PropertyChanged += AppState_PropertyChanged;
 
             CurrentSale = new AssetSale();
 
@@ -111,7 +111,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client
 
         }
 
-        private void GarreNex_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void AppState_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             switch (e.PropertyName)
             {

@@ -5,9 +5,9 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Rules
 {
 
     /// <summary>
-    /// GarreNex loading the sale summaries from the API.
+    /// AppState loading the sale summaries from the API.
     /// </summary>
-    public class GarreNexTests : BunitContext
+    public class AppStateTests : BunitContext
     {
 
         [Fact]
