@@ -38,7 +38,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Shared
                 {
                     progressBuilder.OpenComponent<HxProgressBar>(6);
                     progressBuilder.AddAttribute(7, "CssClass", "h-70px fs-4 fw-bolder text-wrap lh-sm px-3 px-md-2");
-                    progressBuilder.AddAttribute(8, "Color", (ThemeColor?)ThemeColor.Primary);
+                    progressBuilder.AddAttribute(8, "Color", ThemeColor.Primary);
                     progressBuilder.AddAttribute(9, "Value", 1f);
                     progressBuilder.AddAttribute(10, "Label", MintProgress.DisplayText);
                     progressBuilder.CloseComponent();

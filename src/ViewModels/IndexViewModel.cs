@@ -580,7 +580,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
 
                     if (balance != CurrentWalletStatus.Balance)
                     {
-                        CurrentWalletStatus.Balance = (BigInteger)balance;
+                        CurrentWalletStatus.Balance = balance;
                     }
                     else
                     {
@@ -661,7 +661,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
                 var mintPriceInWei = Web3.Convert.ToWei(new BigDecimal(AppState.CurrentSale.MintPrice.Value, 0), Nethereum.Util.UnitConversion.EthUnit.Ether);
 
                 // assuming the user has enough to cover the mint, we go on to confirm that the gas price is also in their means
-                if (CurrentWalletStatus.Balance > mintPriceInWei + (BigInteger)(new HexBigInteger("0x7a36")) + (BigInteger)(new HexBigInteger("0x7a36")))
+                if (CurrentWalletStatus.Balance > mintPriceInWei + new HexBigInteger("0x7a36") + new HexBigInteger("0x7a36"))
                 {
                     // try - the user may not have the gas to make this transaction, or the parameters may not be set up correctly
                     try
@@ -687,12 +687,12 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        depositGasEstimate = (HexBigInteger)new HexBigInteger("0x7a36");
+                        depositGasEstimate = new HexBigInteger("0x7a36");
                     }
                 }
                 else
                 {
-                    depositGasEstimate = (HexBigInteger)new HexBigInteger("0x7a36");
+                    depositGasEstimate = new HexBigInteger("0x7a36");
                 }
 
                 CurrentWalletStatus.EstimatedGas = (BigInteger)depositGasEstimate * CurrentWalletStatus.TokensAllowed * 2;
