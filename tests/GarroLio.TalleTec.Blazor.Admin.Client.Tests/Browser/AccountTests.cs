@@ -2,7 +2,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
 {
 
     /// <summary>
-    /// Jobs 2, 3, 8, 9 and 10: signing in and out, registration, and the pages around the mint.
+    /// Signing in and out, registration, and the pages around the mint.
     /// </summary>
     public class AccountTests(BrowserSession session) : BrowserTestBase(session)
     {

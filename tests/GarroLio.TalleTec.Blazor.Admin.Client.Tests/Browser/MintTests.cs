@@ -7,7 +7,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
 {
 
     /// <summary>
-    /// Jobs 5, 6 and 7: the quantity, the mint and its errors, and the supply running down.
+    /// The quantity, the mint and its errors, and the supply running down.
     /// </summary>
     public class MintTests(BrowserSession session) : BrowserTestBase(session)
     {

@@ -2,7 +2,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
 {
 
     /// <summary>
-    /// Job 1: the sale status on /.
+    /// The sale status on /.
     /// </summary>
     public class SaleStatusTests(BrowserSession session) : BrowserTestBase(session)
     {

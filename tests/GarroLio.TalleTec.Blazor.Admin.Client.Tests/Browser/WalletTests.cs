@@ -5,7 +5,7 @@ namespace GarroLio.TalleTec.Blazor.Admin.Client.Tests.Browser
 {
 
     /// <summary>
-    /// Job 4: connecting the wallet, and what stops it.
+    /// Connecting the wallet, and what stops it.
     /// </summary>
     public class WalletTests(BrowserSession session) : BrowserTestBase(session)
     {
